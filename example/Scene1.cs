@@ -44,11 +44,11 @@ public static class Scene1
 
         var spawner = new GameObject().AddComponent<SpiderSpawner>();
         spawner.sprites = new[] { Ui("get-ready"), Ui("fight") };
-        spawner.slashes = colorNames.Select(_ =>
+        spawner.slashes = colorNames.Select(colorName =>
         {
             var slash = new GameObject().AddComponent<Slash>();
             for (var i = 0; i < 3; i++)
-                Child(slash.gameObject).AddComponent<SpriteRenderer>().sprite = new Sprite("mark");
+                Ui(colorName + "-tally", slash.gameObject);
             return slash;
         }).ToArray();
         spawner.pausedGo = new GameObject();

@@ -174,7 +174,9 @@ public class Jobs : Play
         Frames(70);
         Assert.True(Vector3.Distance(new Vector3(0, 0, -1), winner.transform.position) < 0.01f);
         Assert.Equal(1, GD.scores[3]);
-        Assert.Equal(1, SpiderSpawner.shared.slashes[3].GetComponentsInChildren<SpriteRenderer>().Count(m => m.enabled));
+        SpriteRenderer[] marks = SpiderSpawner.shared.slashes[3].GetComponentsInChildren<SpriteRenderer>();
+        Assert.Equal(1, marks.Count(mark => mark.enabled));
+        Assert.Equal(GD.colors[3], marks[0].color);
         Assert.True(SpiderSpawner.shared.endSprites[3].enabled);
         Assert.True(SpiderSpawner.shared.pressAnyKey.enabled);
 
