@@ -108,8 +108,7 @@ public class Jobs : Play
         Assert.True(faller.transform.position.z > 10);
 
         Spider last = GD.spiders[2];
-        foreach (var spider in GD.spiders.Where(s => s != last))
-            spider.alive = false;
+        LeaveAlive(last);
         last.transform.position = new Vector3(0, 60, 0);
         Frames(2);
         Assert.True(last.alive);
@@ -169,8 +168,7 @@ public class Jobs : Play
     {
         StartRound();
         Spider winner = GD.spiders[3];
-        foreach (var spider in GD.spiders.Where(s => s != winner))
-            spider.alive = false;
+        LeaveAlive(winner);
         Frames(70);
         Assert.True(Vector3.Distance(new Vector3(0, 0, -1), winner.transform.position) < 0.01f);
         Assert.Equal(1, GD.scores[3]);
@@ -188,8 +186,7 @@ public class Jobs : Play
 
         GD.scores[3] = 2;
         StartRound();
-        foreach (var spider in GD.spiders.Where(s => s != GD.spiders[3]))
-            spider.alive = false;
+        LeaveAlive(GD.spiders[3]);
         Frames(70);
         Assert.True(SpiderSpawner.shared.finalSprites[3].enabled);
         Press(KeyCode.A);
@@ -250,8 +247,7 @@ public class Jobs : Play
         Assert.Equal(camera.position, bounds.center);
         Assert.Equal(new Vector3(60 * 16 / 9f, 60, 0), bounds.size);
 
-        foreach (var spider in GD.spiders.Where(s => s != Player))
-            spider.alive = false;
+        LeaveAlive(Player);
         Frames(120);
         Assert.True(camera.position.z > -52 && Mathf.Abs(camera.position.y) < 5);
 

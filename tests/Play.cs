@@ -47,5 +47,13 @@ public abstract class Play
         Assert.True(GD.active);
     }
 
+    /// <summary>Kills every spider but this one, as the web does.</summary>
+    protected static void LeaveAlive(Spider survivor)
+    {
+        foreach (var spider in GD.spiders)
+            if (spider != survivor)
+                spider.alive = false;
+    }
+
     protected static Vector3 Velocity(Spider spider) => spider.GetComponent<Rigidbody>().velocity;
 }
