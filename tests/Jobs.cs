@@ -88,7 +88,8 @@ public class Jobs : Play
     {
         StartRound();
         var start = GD.spiders.Select(s => s.transform.position).ToArray();
-        Frames(240);
+        // Past the longest delay (3 s) and the longest charge (1.2 s), which ends in a lunge.
+        Frames(360);
         for (var i = 1; i < 8; i++)
             Assert.True(Vector3.Distance(start[i], GD.spiders[i].transform.position) > 1);
     }
