@@ -79,20 +79,20 @@ public class AnimationHelper : MonoBehaviour {
 			callback();
 	}
 
-	public static void AnimateAlpha(SpriteRenderer go, float end, float seconds, Del callback = null) {
-		animationGo.StartCoroutine (AlphaTo (go, end, seconds, callback));
+	public static void AnimateAlpha(SpriteRenderer spriteRenderer, float end, float seconds, Del callback = null) {
+		animationGo.StartCoroutine (AlphaTo (spriteRenderer, end, seconds, callback));
 	}
 
-	static IEnumerator AlphaTo(SpriteRenderer go, float end, float seconds, Del callback) {
-		float start = go.color.a;
+	static IEnumerator AlphaTo(SpriteRenderer spriteRenderer, float end, float seconds, Del callback) {
+		float start = spriteRenderer.color.a;
 		float t = 0f;
 		while (t <= 1.0f) {
 			t += Time.deltaTime / seconds;
-			Color color = go.color;
+			Color color = spriteRenderer.color;
 			// Here SmoothStep interpolates start to end directly, with t clamped, instead of
 			// easing a factor for Lerp.
 			color.a = Mathf.SmoothStep (start, end, t);
-			go.color = color;
+			spriteRenderer.color = color;
 			yield return null;
 		}
 		if(callback != null)

@@ -62,13 +62,12 @@ public class MainCamera : MonoBehaviour
 
 	public Bounds OrthographicBounds() {
 		Camera camera = GetComponent<Camera>();
-		// This is the aspect ratio, width over height, so the bounds span the full visible
-		// rectangle.
-		float unitsPerPixel = (float)Screen.width / (float)Screen.height;
+		// Width over height, so the bounds span the full visible rectangle.
+		float aspectRatio = (float)Screen.width / (float)Screen.height;
 		float camHeight = camera.orthographicSize * 2;
 		Bounds bounds = new Bounds(
 			camera.transform.position,
-			new Vector3(camHeight * unitsPerPixel, camHeight, 0));
+			new Vector3(camHeight * aspectRatio, camHeight, 0));
 		return bounds;
 	}
 }

@@ -231,9 +231,9 @@ public class Spider : MonoBehaviour
             }
 
 
-            foreach (var renderer1 in GetComponentsInChildren<Renderer>())
+            foreach (var renderer in GetComponentsInChildren<Renderer>())
             {
-                renderer1.sortingLayerName = "Lines";
+                renderer.sortingLayerName = "Lines";
             }
 
             return;
@@ -427,10 +427,10 @@ public class Spider : MonoBehaviour
                     // so their difference holds. Example: heading 90 and target 0 give -90 and
                     // -180. (-90+180+360)%360 = 90, which is not >180, so right is false and the
                     // torque is negative, turning toward 0.
-                    var angleInDeg = (AngleInDeg(Vector3.zero, transform.up) + 720) % 360 - 180;
-                    var angleInDeg2 = (AngleInDeg(transform.position, targetPos) + 720) % 360 - 180;
-                    var right = (angleInDeg - angleInDeg2 + 360) % 360 > 180;
-                    difference = Mathf.Abs(angleInDeg - angleInDeg2);
+                    var headingAngle = (AngleInDeg(Vector3.zero, transform.up) + 720) % 360 - 180;
+                    var targetAngle = (AngleInDeg(transform.position, targetPos) + 720) % 360 - 180;
+                    var right = (headingAngle - targetAngle + 360) % 360 > 180;
+                    difference = Mathf.Abs(headingAngle - targetAngle);
                     // Unlike the player, AI torque scales with mass, not mass squared.
                     rb.AddTorque(
                         0,
@@ -569,8 +569,8 @@ public class Spider : MonoBehaviour
     private float SignedAngle(Vector3 a, Vector3 b)
     {
         // Magnitude is 0..180 from Vector3.Angle; the sign comes from the cross product's y.
-        var dot = Vector3.Angle(a, b);
-        return dot * Mathf.Sign(Vector3.Cross(a, b).y);
+        var angle = Vector3.Angle(a, b);
+        return angle * Mathf.Sign(Vector3.Cross(a, b).y);
     }
 
     void OnTriggerEnter(Collider col)
@@ -582,9 +582,9 @@ public class Spider : MonoBehaviour
             powerUp.Activate(this);
             audioSource.clip = crunches[Random.Range(0, crunches.Length)];
             audioSource.Play();
-            Vector3 target = transform.transform.localScale;
-            target += new Vector3(0.2f, 0.2f, 0f);
-            transform.localScale = target;
+            Vector3 scale = transform.transform.localScale;
+            scale += new Vector3(0.2f, 0.2f, 0f);
+            transform.localScale = scale;
             rb.mass += 0.2f;
             // curMass grows with rb.mass, so the mass reset after a lunge keeps the gain.
             curMass += 0.2f;
