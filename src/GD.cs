@@ -81,7 +81,7 @@ public class GD : MonoBehaviour {
 
 	public static void SpawnPowerUp(Vector3 pos) {
 		// Loaded from Resources by name each call; the random spin is around the z axis only.
-		GameObject powerUpGo = (GameObject)Instantiate(Resources.Load("PowerUp"), pos, Quaternion.AngleAxis(UnityEngine.Random.Range(0f, 360f), new Vector3(0, 0, 1)));
+		GameObject powerUpGo = (GameObject)Instantiate(Resources.Load("PowerUp"), pos, Quaternion.AngleAxis(UnityEngine.Random.Range(0f, 360f), Vector3.forward));
 		PowerUp powerUp = powerUpGo.GetComponent<PowerUp> ();
 		powerUps.Add (powerUp);
 	}

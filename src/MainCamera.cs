@@ -63,7 +63,7 @@ public class MainCamera : MonoBehaviour
 	public Bounds OrthographicBounds() {
 		Camera camera = GetComponent<Camera>();
 		// Width over height, so the bounds span the full visible rectangle.
-		float aspectRatio = (float)Screen.width / (float)Screen.height;
+		float aspectRatio = (float)Screen.width / Screen.height;
 		float camHeight = camera.orthographicSize * 2;
 		Bounds bounds = new Bounds(
 			camera.transform.position,

@@ -124,7 +124,7 @@ public class Spider : MonoBehaviour
         // start rotation. Example: at (0,-40) the heading is 90, so the rotation is 0.
         if (real)
         {
-            transform.transform.RotateAround(transform.position, Vector3.forward, AngleInDeg(transform.position, Vector3.zero) - 90);
+            transform.RotateAround(transform.position, Vector3.forward, AngleInDeg(transform.position, Vector3.zero) - 90);
         }
         // The spawner assigns bodyIndex = i before Start runs; the modulo keeps it inside bodies.
         bodyIndex %= bodies.Length;
@@ -135,8 +135,7 @@ public class Spider : MonoBehaviour
         mainModule = ps.main;
         rateOverTime = emission.rateOverTime;
 
-        var main = ps.main;
-        main.startColor = matColor;
+        mainModule.startColor = matColor;
         // Caps the spin that repeated leg torques can build up, in rad/s.
         rb.maxAngularVelocity = 6;
         delay = Random.Range(1f, 3f);
@@ -509,7 +508,6 @@ public class Spider : MonoBehaviour
     {
         // Charge comes in as 0..2 and the clamp keeps every lunge at least 0.2.
         charge = Mathf.Clamp(charge, 0.2f, 2.0f);
-        var curMass = this.curMass;
         // The raised mass makes this spider hit harder during the lunge, until Update restores
         // curMass.
         rb.mass = curMass * strengthModifier;
@@ -582,7 +580,7 @@ public class Spider : MonoBehaviour
             powerUp.Activate(this);
             audioSource.clip = crunches[Random.Range(0, crunches.Length)];
             audioSource.Play();
-            Vector3 scale = transform.transform.localScale;
+            Vector3 scale = transform.localScale;
             scale += new Vector3(0.2f, 0.2f, 0f);
             transform.localScale = scale;
             rb.mass += 0.2f;
