@@ -80,38 +80,6 @@ public class Spider : MonoBehaviour
     private void Start()
     {
         audioSource = GetComponent<AudioSource>();
-        Color[] colors = {
-            new Color(1f, 0f, 0f, 1f),
-            new Color(0f, 1f, 0f, 1f),
-            new Color(0f, 0f, 1f, 1f),
-            new Color(1f, 1f, 0f, 1f),
-            new Color(0f, 1f, 1f, 1f),
-            new Color(1f, 0f, 1f, 1f),
-            new Color(1f, 0.5f, 0f, 1f),
-            new Color(0.5f, 0f, 1f, 1f),
-            new Color(1f, 1f, 1f, 1f),
-            new Color(0f, 0f, 0f, 1f),
-            new Color(0.50f, 0.0f, 0.0f, 1),
-            new Color(1f, 0f, 0f, 1f),
-            new Color(1f, 0.78f, 0.86f, 1),
-            new Color(0.67f, 0.43f, 0.16f, 1),
-            new Color(1f, 0.59f, 0f, 1),
-            new Color(1.00f, 0.84f, 0.71f, 1),
-            new Color(0.50f, 0.50f, 0.0f, 1),
-            new Color(1f, 0.92f, 0f, 1),
-            new Color(1f, 0.98f, 0.78f, 1),
-            new Color(0.75f, 1f, 0f, 1),
-            new Color(0f, 0.75f, 0f, 1),
-            new Color(0.67f, 1f, 0.76f, 1),
-            new Color(0f, 0.50f, 0.50f, 1),
-            new Color(0.39f, 1f, 1f, 1),
-            new Color(0f, 0f, 0.5f, 1),
-            new Color(0.26f, 0.52f, 1, 1),
-            new Color(0.51f, 0f, 0.59f, 1),
-            new Color(0.90f, 0.75f, 1f, 1),
-            new Color(1f, 0f, 1f, 1),
-            new Color(0.50f, 0.50f, 0.50f, 1),
-        };
         matColor = GD.colors[matIndex];
         Instance = this;
         rb = GetComponent<Rigidbody>();
@@ -419,7 +387,6 @@ public class Spider : MonoBehaviour
                     }
                 }
 
-                var difference = 100f;
                 if (Random.Range(0, 100) < 50)
                 {
                     // The +720 keeps the float remainder positive. Both angles shift the same way,
@@ -429,7 +396,6 @@ public class Spider : MonoBehaviour
                     var headingAngle = (AngleInDeg(Vector3.zero, transform.up) + 720) % 360 - 180;
                     var targetAngle = (AngleInDeg(transform.position, targetPos) + 720) % 360 - 180;
                     var right = (headingAngle - targetAngle + 360) % 360 > 180;
-                    difference = Mathf.Abs(headingAngle - targetAngle);
                     // Unlike the player, AI torque scales with mass, not mass squared.
                     rb.AddTorque(
                         0,
@@ -625,7 +591,6 @@ public class Spider : MonoBehaviour
 
             if (isLinesIntersect(MyLines[i], myLine))
             {
-                Vector3[] allPositions = new Vector3[lineRenderer.positionCount];
                 lineRenderer.positionCount = (i + 1);
                 return true;
             }
