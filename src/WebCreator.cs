@@ -33,8 +33,8 @@ public class WebCreator : MonoBehaviour {
 				Vector3 pos = Quaternion.Euler (0, 0, Random.Range (0f, 360f)) * new Vector3 (0, Random.Range (0f, radius), -5);
 				GD.SpawnPowerUp (pos);
 			}
+			DrawSpiral ();
 		}
-		DrawSpiral ();
 	}
 
 	/// <summary>
